@@ -1,0 +1,6 @@
+using Microsoft.AspNetCore.Mvc;
+
+namespace SMS_Vellaria.Controllers
+{
+    class ArbitraryType { }
+}
