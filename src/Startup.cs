@@ -11,6 +11,7 @@ using System;
 using System.Net;
 using System.Text.Encodings.Web;
 using System.Text.Unicode;
+using SMS_Vellaria.DataContext;
 using SMS_Vellaria.Variable;
 
 namespace SMS_Vellaria
@@ -32,6 +33,7 @@ namespace SMS_Vellaria
         // For more information on how to configure your application, visit https://go.microsoft.com/fwlink/?LinkID=398940
         public void ConfigureServices(IServiceCollection services)
         {
+            SMSDbContext.ConnectionString = Configuration.GetConnectionString("SMSConnection");
             services.AddMvc();
             services.AddOptions();
             //세션사용

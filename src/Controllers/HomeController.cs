@@ -383,6 +383,7 @@ namespace SMS_Vellaria.Controllers
                             request_date = Convert.ToDateTime(xTime),
                             receiver = item,
                             sender = ReTel,
+                            subject = "",
                             contents = sMsg,
                             user_id = _user_id,
                             user_name = _user_name

@@ -10,14 +10,20 @@ namespace SMS_Vellaria.DataContext
     /// </summary>
     public class SMSDbContext : DbContext
     {
+        /// <summary>
+        /// ConnectionStrings:SMSConnection, set by Startup.
+        /// </summary>
+        public static string ConnectionString { get; set; }
+        private static ServerVersion _serverVersion;
+
         public DbSet<RenvoLorSMS> RenvoLorSMS { get; set; }
         public DbSet<VELLARIA_TEST> VELLARIA_TEST { get; set; }
         public DbSet<VELLARIA_SMS> VELLARIA_SMS { get; set; }
         public DbSet<VELLARIA_MMS> VELLARIA_MMS { get; set; }
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
-            optionsBuilder.UseMySql(
-                "Server=203.0.113.10;Database=sms_vellaria;User=renvolor;Password=<password>;");
+            _serverVersion ??= ServerVersion.AutoDetect(ConnectionString);
+            optionsBuilder.UseMySql(ConnectionString, _serverVersion);
         }
     }
 }
