@@ -65,10 +65,9 @@ namespace Rotativa.AspNetCore
 
         private async Task<byte[]> ConvertAsync(string html)
         {
-            string margins = PageMargins == null ? string.Empty
-                : $"-T {PageMargins.Top} -R {PageMargins.Right} -B {PageMargins.Bottom} -L {PageMargins.Left} ";
             var start = new ProcessStartInfo(RotativaConfiguration.WkhtmltopdfPath,
-                $"-q -O {PageOrientation} -s {PageSize} {margins}{CustomSwitches} - -")
+                $"-q -O {PageOrientation} -s {PageSize} -T {PageMargins.Top} -R {PageMargins.Right}"
+                + $" -B {PageMargins.Bottom} -L {PageMargins.Left} {CustomSwitches} - -")
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
