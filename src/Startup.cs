@@ -56,6 +56,7 @@ namespace SMS_Vellaria
             {
                 // Forwarded headers are honoured only from proxies in this list. Requests from any
                 // other address keep their own remote IP and scheme.
+                options.ForwardedHeaders = ForwardedHeaders.XForwardedFor | ForwardedHeaders.XForwardedProto;
                 options.KnownProxies.Add(IPAddress.Parse("10.0.0.100"));
             });
 
@@ -63,57 +64,57 @@ namespace SMS_Vellaria
             Action<VarString> setupAction = opt =>
             {
                 //// 전문 수신번호
-                opt.Re_Phone = Configuration["ConnectionStrings:mduConnection"];
+                opt.Re_Phone = Configuration["VarString:Re_Phone"];
                 //// 기본정보 아이디
-                opt.user_id = Configuration["ConnectionStrings:mduConnection"];
+                opt.user_id = Configuration["VarString:user_id"];
                 //// 기본정보 회사명
-                opt.user_name = Configuration["ConnectionStrings:mduConnection"];
+                opt.user_name = Configuration["VarString:user_name"];
                 //// 기본정보 통화요금
-                opt.user_tel1 = Configuration["ConnectionStrings:mduConnection"];
+                opt.user_tel1 = Configuration["VarString:user_tel1"];
                 //// 기본정보 문자발송요금
-                opt.user_tel2 = Configuration["ConnectionStrings:mduConnection"];
+                opt.user_tel2 = Configuration["VarString:user_tel2"];
                 //// 기본정보 장문발송요금
-                opt.user_tel3 = Configuration["ConnectionStrings:mduConnection"];
+                opt.user_tel3 = Configuration["VarString:user_tel3"];
                 //// 기본정보 SLT가입여부(true, false)
-                opt.user_tel4 = Configuration["ConnectionStrings:mduConnection"];
+                opt.user_tel4 = Configuration["VarString:user_tel4"];
                 //// 기본정보 단문자차감구분(C,T,F)
-                opt.user_tel5 = Configuration["ConnectionStrings:mduConnection"];
+                opt.user_tel5 = Configuration["VarString:user_tel5"];
                 //// 기본정보 이동통신사 코드
-                opt.user_tel6 = Configuration["ConnectionStrings:mduConnection"];
+                opt.user_tel6 = Configuration["VarString:user_tel6"];
                 //// 기본정보 발신자수신거부번호
-                opt.user_tel7 = Configuration["ConnectionStrings:mduConnection"];
+                opt.user_tel7 = Configuration["VarString:user_tel7"];
                 //// 기본정보 SK아이디
-                opt.user_tel8 = Configuration["ConnectionStrings:mduConnection"];
+                opt.user_tel8 = Configuration["VarString:user_tel8"];
                 //// 기본정보 SK인증KEY
-                opt.user_tel9 = Configuration["ConnectionStrings:mduConnection"];
+                opt.user_tel9 = Configuration["VarString:user_tel9"];
                 //// 기본정보 bills사용여부(true, false)
-                opt.user_tel10 = Configuration["ConnectionStrings:mduConnection"];
+                opt.user_tel10 = Configuration["VarString:user_tel10"];
                 //// 기본정보 전문발송금액
-                opt.user_amtqty = Convert.ToDouble(Configuration["ConnectionStrings:mduConnection"]);
+                opt.user_amtqty = Convert.ToDouble(Configuration["VarString:user_amtqty"]);
                 //// 기본정보 단문(90Byte)발송 건당요금
-                opt.user_unit1 = Convert.ToDouble(Configuration["ConnectionStrings:mduConnection"]);
+                opt.user_unit1 = Convert.ToDouble(Configuration["VarString:user_unit1"]);
                 //// 기본정보 선거(1000Byte) 발송 건당요금
-                opt.user_unit2 = Convert.ToDouble(Configuration["ConnectionStrings:mduConnection"]);
+                opt.user_unit2 = Convert.ToDouble(Configuration["VarString:user_unit2"]);
                 //// 기본정보 수신거부번호1
-                opt.GPhone1 = Configuration["ConnectionStrings:mduConnection"];
+                opt.GPhone1 = Configuration["VarString:GPhone1"];
                 //// 기본정보 수신거부번호2
-                opt.GPhone2 = Configuration["ConnectionStrings:mduConnection"];
+                opt.GPhone2 = Configuration["VarString:GPhone2"];
                 //// 기본정보 수신거부번호3
-                opt.GPhone3 = Configuration["ConnectionStrings:mduConnection"];
+                opt.GPhone3 = Configuration["VarString:GPhone3"];
                 //// 기본정보 수신거부번호4
-                opt.GPhone4 = Configuration["ConnectionStrings:mduConnection"];
+                opt.GPhone4 = Configuration["VarString:GPhone4"];
                 //// 기본정보 수신거부번호5
-                opt.GPhone5 = Configuration["ConnectionStrings:mduConnection"];
+                opt.GPhone5 = Configuration["VarString:GPhone5"];
                 //// 기본정보 수신거부번호6
-                opt.GPhone6 = Configuration["ConnectionStrings:mduConnection"];
+                opt.GPhone6 = Configuration["VarString:GPhone6"];
                 //// 기본정보 수신거부번호7
-                opt.GPhone7 = Configuration["ConnectionStrings:mduConnection"];
+                opt.GPhone7 = Configuration["VarString:GPhone7"];
                 //// 기본정보 수신거부번호8
-                opt.GPhone8 = Configuration["ConnectionStrings:mduConnection"];
+                opt.GPhone8 = Configuration["VarString:GPhone8"];
                 //// 기본정보 수신거부번호9
-                opt.GPhone9 = Configuration["ConnectionStrings:mduConnection"];
+                opt.GPhone9 = Configuration["VarString:GPhone9"];
                 //// 기본정보 수신거부번호10
-                opt.GPhone10 = Configuration["ConnectionStrings:mduConnection"];
+                opt.GPhone10 = Configuration["VarString:GPhone10"];
             };
             // Registers the settings as options. The delegate runs once, the first time
             // IOptions<VarString>.Value is read.
@@ -127,6 +128,10 @@ namespace SMS_Vellaria
         // This method gets called by the runtime. Use this method to configure the HTTP request pipeline.
         public void Configure(IApplicationBuilder app, IWebHostEnvironment env)
         {
+            // Before everything else, so the scheme and IP forwarded by the proxy are what the
+            // exception handler, HSTS and the HTTPS redirection see.
+            app.UseForwardedHeaders();
+
             // The environment comes from ASPNETCORE_ENVIRONMENT. When it is unset the app runs as
             // Production and takes the else branch.
             if (env.IsDevelopment())
@@ -169,11 +174,6 @@ namespace SMS_Vellaria
                 endpoints.MapControllerRoute(
                     name: "default",
                     pattern: "{controller=Home}/{action=Index}/{id?}");
-            });
-
-            app.UseForwardedHeaders(new ForwardedHeadersOptions
-            {
-                ForwardedHeaders = ForwardedHeaders.XForwardedFor | ForwardedHeaders.XForwardedProto
             });
 
             //인쇄기능 RotativaConfiguration이용

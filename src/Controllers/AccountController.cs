@@ -66,7 +66,7 @@ namespace SMS_Vellaria.Controllers
                         _varString.user_tel8 = renvoLorSms.CS_Tel8;
                         _varString.user_tel9 = renvoLorSms.CS_Tel9;
                         _varString.user_tel10 = renvoLorSms.CS_Tel10;
-                        _varString.user_amtqty = renvoLorSms.CS_AmtQty;
+                        _varString.user_amtqty = renvoLorSms.CS_AmtQty + iQty;
                         _varString.user_unit1 = renvoLorSms.CS_Unit1;
                         _varString.user_unit2 = renvoLorSms.CS_Unit2;
 

@@ -26,7 +26,7 @@ namespace SMS_Vellaria.Controllers
         [Obsolete]
         public readonly IHostingEnvironment _hostingEnvironment;
         public string _fileName;
-        public string _filePath;
+        public string _filePath => Path.Combine(Path.GetTempPath(), HttpContext.Session.Id + _fileName);
         private static  string _varString;
         private static string _user_id;
         private static string _user_name;
@@ -48,8 +48,6 @@ namespace SMS_Vellaria.Controllers
         {
             _hostingEnvironment = hostingEnvironment;
             _fileName = "문자전송내역.xlsx";
-
-            _filePath = string.Format("{0}/{1}", _hostingEnvironment.WebRootPath, _fileName);
             _varString = opt.Re_Phone;
             _user_id = opt.user_id;
             _user_name = opt.user_name;
@@ -92,6 +90,11 @@ namespace SMS_Vellaria.Controllers
 
         public JsonResult Del_ReSMS()
         {
+            if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
+            {
+                var jsonResult = new { Cost = 0, Result = "로그인 후 이용하세요." };
+                return Json(jsonResult);
+            }
             string xDate;
             double xCost = 0;
             using (var dbcontent = new SMSDbContext())
@@ -129,6 +132,11 @@ namespace SMS_Vellaria.Controllers
 
         public JsonResult Send_Msg(string sTel, string sMsg, string ReTel, string sGubun, string RevDate, string RevTime)
         {
+            if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
+            {
+                var jsonResult = new { Cost = 0, Result = "로그인 후 이용하세요." };
+                return Json(jsonResult);
+            }
             double xCost = 0;
             var arrTel = sTel.Split(',');
             string xTime = "";
@@ -320,6 +328,11 @@ namespace SMS_Vellaria.Controllers
 
         public JsonResult Del_ReMMS()
         {
+            if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
+            {
+                var jsonResult = new { Cost = 0, Result = "로그인 후 이용하세요." };
+                return Json(jsonResult);
+            }
             string xDate;
             double xCost = 0;
             using (var dbcontent = new SMSDbContext())
@@ -357,6 +370,11 @@ namespace SMS_Vellaria.Controllers
 
         public JsonResult Send_MMS(string sTel, string sMsg, string ReTel, string sGubun, string RevDate, string RevTime)
         {
+            if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
+            {
+                var jsonResult = new { Cost = 0, Result = "로그인 후 이용하세요." };
+                return Json(jsonResult);
+            }
             double xCost = 0;
             var arrTel = sTel.Split(',');
             string xTime = "";
@@ -421,6 +439,10 @@ namespace SMS_Vellaria.Controllers
 
         public ActionResult ExportExcel1(string sDate, string sGubun)
         {
+            if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
+            {
+                return RedirectToAction("Login", "Account");
+            }
             int i = 0;
             if (sDate == null)
                 return RedirectToAction("QryList", "Home");
@@ -584,6 +606,10 @@ namespace SMS_Vellaria.Controllers
         [HttpGet]
         public ActionResult Download1()
         {
+            if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
+            {
+                return RedirectToAction("Login", "Account");
+            }
             var fileBytes = System.IO.File.ReadAllBytes(_filePath);
             System.IO.File.Delete(_filePath);
             return File(fileBytes, "application/vnd.ms-excel", _fileName);
@@ -591,6 +617,10 @@ namespace SMS_Vellaria.Controllers
 
         public IActionResult ReportList(string sDate, string sGubun)
         {
+            if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
+            {
+                return RedirectToAction("Login", "Account");
+            }
             const string customSwitches =
             "--footer-center \"전송내역   Page: [page] / [toPage]\""
             + " --footer-font-size \"9\" --footer-spacing 1 --footer-font-name \"나눔고딕\"";

@@ -1,11 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.Hosting;
-using Microsoft.Extensions.DependencyInjection;
+using Microsoft.AspNetCore.Http;
 using OfficeOpenXml;
 using Xunit;
 
@@ -24,6 +24,9 @@ namespace SMS_Vellaria.Tests
         [InlineData("/")]
         [InlineData("/Home/Privacy")]
         [InlineData("/Home/QryList")]
+        [InlineData("/Home/ExportExcel1?sDate=202601&sGubun=1")]
+        [InlineData("/Home/Download1")]
+        [InlineData("/Home/ReportList?sDate=202601&sGubun=1")]
         public async Task Pages_SendAUserWhoIsNotLoggedInToLogin(string page)
         {
             HttpResponseMessage response = await _host.Client().GetAsync(page);
@@ -61,13 +64,16 @@ namespace SMS_Vellaria.Tests
         }
 
         [Fact]
-        public async Task ExportExcel_DownloadsTheMonthsRows_AndDeletesTheFile()
+        public async Task ExportExcel_DownloadsTheMonthsRows_ForEachUser_AndDeletesTheFile()
         {
             _host.AddSmsLog("01077778888", "8", "수신번호 오류");
             HttpClient client = await _host.LoggedInClientAsync();
+            HttpClient other = await _host.LoggedInClientAsync();
 
             string json = await client.GetStringAsync($"/Home/ExportExcel1?sDate={_host.Month}&sGubun=1");
             Assert.Contains("fileName", json);
+            await other.GetStringAsync($"/Home/ExportExcel1?sDate={_host.Month}&sGubun=1");
+            Assert.Equal(HttpStatusCode.OK, (await other.GetAsync("/Home/Download1")).StatusCode);
             byte[] file = await client.GetByteArrayAsync("/Home/Download1");
 
             using (var package = new ExcelPackage(new MemoryStream(file)))
@@ -79,8 +85,7 @@ namespace SMS_Vellaria.Tests
                 Assert.Equal(_host.Count("VELLARIA_SMS_LOG_" + _host.Month), rows.Count);
                 Assert.Contains("01077778888 수신번호 오류", rows);
             }
-            string webRoot = _host.Factory.Services.GetRequiredService<IWebHostEnvironment>().WebRootPath;
-            Assert.False(File.Exists(Path.Combine(webRoot, "문자전송내역.xlsx")));
+            Assert.Empty(Directory.GetFiles(Path.GetTempPath(), "*문자전송내역.xlsx"));
         }
 
         [Fact]
@@ -92,6 +97,18 @@ namespace SMS_Vellaria.Tests
 
             Assert.Equal("application/pdf", response.Content.Headers.ContentType.MediaType);
             Assert.StartsWith("%PDF", Encoding.ASCII.GetString(await response.Content.ReadAsByteArrayAsync(), 0, 4));
+        }
+
+        [Fact]
+        public async Task ForwardedHeaders_FromTheKnownProxy_AreApplied()
+        {
+            HttpContext context = await _host.Factory.Server.SendAsync(c =>
+            {
+                c.Request.Path = "/Account/Login";
+                c.Request.Headers["X-Forwarded-Proto"] = "https";
+                c.Connection.RemoteIpAddress = IPAddress.Parse("10.0.0.100");
+            });
+            Assert.Equal("https", context.Request.Scheme);
         }
 
         [Fact]

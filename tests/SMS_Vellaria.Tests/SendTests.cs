@@ -41,6 +41,11 @@ namespace SMS_Vellaria.Tests
             JsonElement reserved = await PostAsync(client, "/Home/" + send, Message("1", tomorrow));
 
             Assert.Equal("success", now.GetProperty("result").GetString());
+
+            // A caller who is not logged in neither sends nor cancels on the logged-in account.
+            HttpClient stranger = _host.Client();
+            Assert.NotEqual("success", (await PostAsync(stranger, "/Home/" + send, Message("0", ""))).GetProperty("result").GetString());
+            Assert.NotEqual("success", (await PostAsync(stranger, "/Home/" + cancel)).GetProperty("result").GetString());
             double afterSends = WebHost.Balance - 4 * rate * unit;
             Assert.Equal(afterSends, reserved.GetProperty("cost").GetDouble());
             Assert.Equal(afterSends, _host.StoredBalance());
