@@ -290,7 +290,7 @@ namespace SMS_Vellaria.Controllers
                         {
                             MSG_ID = (uint)x[0],
                             DELIVER_DATE = (DateTime)x[9],
-                            RECEMVER = (string)x[6],
+                            RECEIVER = (string)x[6],
                             RESULT_MESSAGE = (string)x[13],
                             SENT_DATE = (DateTime)x[10],
                             CONTENTS = (string)x[8]
@@ -309,7 +309,7 @@ namespace SMS_Vellaria.Controllers
                        {
                            MSG_ID = (uint)x[0],
                            DELIVER_DATE = (DateTime)x[14],
-                           RECEMVER = (string)x[6],
+                           RECEIVER = (string)x[6],
                            RESULT_MESSAGE = (string)x[18],
                            SENT_DATE = (DateTime)x[15],
                            CONTENTS = (string)x[9]
@@ -499,7 +499,7 @@ namespace SMS_Vellaria.Controllers
                         {
                             MSG_ID = (uint)x[0],
                             DELIVER_DATE = (DateTime)x[9],
-                            RECEMVER = (string)x[6],
+                            RECEIVER = (string)x[6],
                             RESULT_MESSAGE = (string)x[13],
                             SENT_DATE = (DateTime)x[10],
                             CONTENTS = (string)x[8]
@@ -527,7 +527,7 @@ namespace SMS_Vellaria.Controllers
                             foreach (var item in data)
                             {
                                 worksheet.Cells["A" + j.ToString()].Value = item.DELIVER_DATE.ToString();
-                                worksheet.Cells["B" + j.ToString()].Value = item.RECEMVER;
+                                worksheet.Cells["B" + j.ToString()].Value = item.RECEIVER;
                                 worksheet.Cells["C" + j.ToString()].Value = item.RESULT_MESSAGE;
                                 worksheet.Cells["D" + j.ToString()].Value = item.SENT_DATE.ToString();
                                 worksheet.Cells["E" + j.ToString()].Value = item.CONTENTS;
@@ -553,7 +553,7 @@ namespace SMS_Vellaria.Controllers
                        {
                            MSG_ID = (uint)x[0],
                            DELIVER_DATE = (DateTime)x[14],
-                           RECEMVER = (string)x[6],
+                           RECEIVER = (string)x[6],
                            RESULT_MESSAGE = (string)x[18],
                            SENT_DATE = (DateTime)x[15],
                            CONTENTS = (string)x[9]
@@ -581,7 +581,7 @@ namespace SMS_Vellaria.Controllers
                             foreach (var item in data)
                             {
                                 worksheet.Cells["A" + j.ToString()].Value = item.DELIVER_DATE.ToString();
-                                worksheet.Cells["B" + j.ToString()].Value = item.RECEMVER;
+                                worksheet.Cells["B" + j.ToString()].Value = item.RECEIVER;
                                 worksheet.Cells["C" + j.ToString()].Value = item.RESULT_MESSAGE;
                                 worksheet.Cells["D" + j.ToString()].Value = item.SENT_DATE.ToString();
                                 worksheet.Cells["E" + j.ToString()].Value = item.CONTENTS;
@@ -682,7 +682,7 @@ namespace SMS_Vellaria.Controllers
                         {
                             MSG_ID = (uint)x[0],
                             DELIVER_DATE = (DateTime)x[9],
-                            RECEMVER = (string)x[6],
+                            RECEIVER = (string)x[6],
                             RESULT_MESSAGE = (string)x[13],
                             SENT_DATE = (DateTime)x[10],
                             CONTENTS = (string)x[8]
@@ -709,7 +709,7 @@ namespace SMS_Vellaria.Controllers
                        {
                            MSG_ID = (uint)x[0],
                            DELIVER_DATE = (DateTime)x[14],
-                           RECEMVER = (string)x[6],
+                           RECEIVER = (string)x[6],
                            RESULT_MESSAGE = (string)x[18],
                            SENT_DATE = (DateTime)x[15],
                            CONTENTS = (string)x[9]

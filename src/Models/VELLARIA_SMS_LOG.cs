@@ -17,7 +17,7 @@ namespace SMS_Vellaria.Models
         public string PRIORITY { get; set; }
         public DateTime REQUEST_DATE { get; set; }
         public DateTime TIMEOUT_DATE { get; set; }
-        public string RECEMVER { get; set; }
+        public string RECEIVER { get; set; }
         public string SENDER { get; set; }
         public string CONTENTS { get; set; }
         public DateTime DELIVER_DATE { get; set; }
