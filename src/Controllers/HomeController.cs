@@ -27,7 +27,7 @@ namespace SMS_Vellaria.Controllers
         public readonly IHostingEnvironment _hostingEnvironment;
         public string _fileName;
         public string _filePath => Path.Combine(Path.GetTempPath(), HttpContext.Session.Id + _fileName);
-        private static  string _varString;
+        private static string _Re_Phone;
         private static string _user_id;
         private static string _user_name;
         private static double _unit1;
@@ -48,7 +48,7 @@ namespace SMS_Vellaria.Controllers
         {
             _hostingEnvironment = hostingEnvironment;
             _fileName = "문자전송내역.xlsx";
-            _varString = opt.Re_Phone;
+            _Re_Phone = opt.Re_Phone;
             _user_id = opt.user_id;
             _user_name = opt.user_name;
             _unit1 = opt.user_unit1;
@@ -72,7 +72,7 @@ namespace SMS_Vellaria.Controllers
                 return RedirectToAction("Login", "Account");
             }
 
-            ViewBag.RePhone = _varString;
+            ViewBag.RePhone = _Re_Phone;
             ViewBag.Unit1 = _unit1;
             ViewBag.Unit2 = _unit2;
             ViewBag.GPhone1 = _GPhone1;
@@ -206,7 +206,7 @@ namespace SMS_Vellaria.Controllers
                 return RedirectToAction("Login", "Account");
             }
 
-            ViewBag.RePhone = _varString;
+            ViewBag.RePhone = _Re_Phone;
             ViewBag.Unit1 = _unit1;
             ViewBag.Unit2 = _unit2;
             ViewBag.GPhone1 = _GPhone1;
