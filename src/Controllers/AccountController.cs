@@ -34,14 +34,6 @@ namespace SMS_Vellaria.Controllers
         {
             if (ModelState.IsValid)
             {
-                string sThisMonth = "", sBeforeMonth = "";
-                DateTime vDate;
-                vDate = DateTime.Now;
-                sThisMonth = vDate.ToString("yyyyMM");
-                vDate = DateTime.Now;
-                vDate = vDate.AddMonths(-1);
-                sBeforeMonth = vDate.ToString("yyyyMM");
-
                 using (SMSDbContext context = new SMSDbContext())
                 {
                     RenvoLorSMS renvoLorSms = context.RenvoLorSMS.FirstOrDefault(u => u.CS_ID.Equals(model.CS_ID) && u.CS_Pass.Equals(model.CS_Pass));
@@ -106,7 +98,7 @@ namespace SMS_Vellaria.Controllers
             double iQty = 0;
             using (var context = new SMSDbContext())
             {
-                var List = SqlQueryExtensions.RawSqlQuery(@"Select * from VELLARIA_SMS_LOG_" + aBeforeMonth + " where SMS_CHK is null and USER_ID = '" + sSafeID + "'", x => new VELLARIA_SMS_LOG { MSG_ID = (uint)x[0], RESULT = ((string)x[12]) });
+                var List = SqlQueryExtensions.RawSqlQuery(@"Select * from VELLARIA_SMS_LOG_" + aBeforeMonth + " where SMS_CHK is null and USER_ID = '" + sSafeID + "'", x => new VELLARIA_SMS_LOG { MSG_ID = (uint)x[0], RESULT = (string)x[12] });
 
                 foreach (var item in List)
                 {
@@ -114,10 +106,10 @@ namespace SMS_Vellaria.Controllers
                     {
                         iQty+= sUnit1;
                     }
-                    var list2 = SqlQueryExtensions.RawSqlQuery(@"Update VELLARIA_SMS_LOG_" + aBeforeMonth + " set SMS_Chk = '1' where MSG_ID = " + item.MSG_ID.ToString(), x => new VELLARIA_SMS_LOG {  });
+                    SqlQueryExtensions.RawSqlQuery(@"Update VELLARIA_SMS_LOG_" + aBeforeMonth + " set SMS_Chk = '1' where MSG_ID = " + item.MSG_ID.ToString(), x => new VELLARIA_SMS_LOG {  });
                 }
 
-                var List2 = SqlQueryExtensions.RawSqlQuery(@"Select * from VELLARIA_MMS_LOG_" + aBeforeMonth + " where SMS_CHK is null and USER_ID = '" + sSafeID + "'", x => new VELLARIA_SMS_LOG { MSG_ID = (uint)x[0], RESULT = ((string)x[17]) });
+                var List2 = SqlQueryExtensions.RawSqlQuery(@"Select * from VELLARIA_MMS_LOG_" + aBeforeMonth + " where SMS_CHK is null and USER_ID = '" + sSafeID + "'", x => new VELLARIA_SMS_LOG { MSG_ID = (uint)x[0], RESULT = (string)x[17] });
 
                 foreach (var item in List2)
                 {
@@ -125,10 +117,10 @@ namespace SMS_Vellaria.Controllers
                     {
                         iQty += sUnit2;
                     }
-                    var list2 = SqlQueryExtensions.RawSqlQuery(@"Update VELLARIA_MMS_LOG_" + aBeforeMonth + " set SMS_Chk = '1' where MSG_ID = " + item.MSG_ID.ToString(), x => new VELLARIA_SMS_LOG { });
+                    SqlQueryExtensions.RawSqlQuery(@"Update VELLARIA_MMS_LOG_" + aBeforeMonth + " set SMS_Chk = '1' where MSG_ID = " + item.MSG_ID.ToString(), x => new VELLARIA_SMS_LOG { });
                 }
 
-                var List3 = SqlQueryExtensions.RawSqlQuery(@"Select * from VELLARIA_SMS_LOG_" + sThisMonth + " where SMS_CHK is null and USER_ID = '" + sSafeID + "'", x => new VELLARIA_SMS_LOG { MSG_ID = (uint)x[0], RESULT = ((string)x[12]) });
+                var List3 = SqlQueryExtensions.RawSqlQuery(@"Select * from VELLARIA_SMS_LOG_" + sThisMonth + " where SMS_CHK is null and USER_ID = '" + sSafeID + "'", x => new VELLARIA_SMS_LOG { MSG_ID = (uint)x[0], RESULT = (string)x[12] });
 
                 foreach (var item in List3)
                 {
@@ -136,10 +128,10 @@ namespace SMS_Vellaria.Controllers
                     {
                         iQty += sUnit1;
                     }
-                    var list2 = SqlQueryExtensions.RawSqlQuery(@"Update VELLARIA_SMS_LOG_" + sThisMonth + " set SMS_Chk = '1' where MSG_ID = " + item.MSG_ID.ToString(), x => new VELLARIA_SMS_LOG { });
+                    SqlQueryExtensions.RawSqlQuery(@"Update VELLARIA_SMS_LOG_" + sThisMonth + " set SMS_Chk = '1' where MSG_ID = " + item.MSG_ID.ToString(), x => new VELLARIA_SMS_LOG { });
                 }
 
-                var List4 = SqlQueryExtensions.RawSqlQuery(@"Select * from VELLARIA_MMS_LOG_" + sThisMonth + " where SMS_CHK is null and USER_ID = '" + sSafeID + "'", x => new VELLARIA_SMS_LOG { MSG_ID = (uint)x[0], RESULT = ((string)x[17]) });
+                var List4 = SqlQueryExtensions.RawSqlQuery(@"Select * from VELLARIA_MMS_LOG_" + sThisMonth + " where SMS_CHK is null and USER_ID = '" + sSafeID + "'", x => new VELLARIA_SMS_LOG { MSG_ID = (uint)x[0], RESULT = (string)x[17] });
 
                 foreach (var item in List4)
                 {
@@ -147,7 +139,7 @@ namespace SMS_Vellaria.Controllers
                     {
                         iQty += sUnit2;
                     }
-                    var list2 = SqlQueryExtensions.RawSqlQuery(@"Update VELLARIA_MMS_LOG_" + sThisMonth + " set SMS_Chk = '1' where MSG_ID = " + item.MSG_ID.ToString(), x =>  new VELLARIA_SMS_LOG {  });
+                    SqlQueryExtensions.RawSqlQuery(@"Update VELLARIA_MMS_LOG_" + sThisMonth + " set SMS_Chk = '1' where MSG_ID = " + item.MSG_ID.ToString(), x =>  new VELLARIA_SMS_LOG {  });
                 }
 
                 if (iQty > 0)

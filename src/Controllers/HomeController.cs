@@ -92,8 +92,7 @@ namespace SMS_Vellaria.Controllers
         {
             if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
             {
-                var jsonResult = new { Cost = 0, Result = "로그인 후 이용하세요." };
-                return Json(jsonResult);
+                return Json(new { Cost = 0, Result = "로그인 후 이용하세요." });
             }
             string xDate;
             double xCost = 0;
@@ -119,13 +118,11 @@ namespace SMS_Vellaria.Controllers
                     dbcontent.Update(qryCost);
                     dbcontent.SaveChanges();
                     HttpContext.Session.SetString("USE_QTY_KEY", Convert.ToString(xCost));
-                    var jsonResult = new { Cost = xCost, Result = "success" };
-                    return Json(jsonResult);
+                    return Json(new { Cost = xCost, Result = "success" });
                 }
                 else
                 {
-                    var jsonResult = new { Cost = 0, Result = "blank" };
-                    return Json(jsonResult);
+                    return Json(new { Cost = 0, Result = "blank" });
                 }
             }
         }
@@ -134,8 +131,7 @@ namespace SMS_Vellaria.Controllers
         {
             if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
             {
-                var jsonResult = new { Cost = 0, Result = "로그인 후 이용하세요." };
-                return Json(jsonResult);
+                return Json(new { Cost = 0, Result = "로그인 후 이용하세요." });
             }
             double xCost = 0;
             var arrTel = sTel.Split(',');
@@ -188,14 +184,12 @@ namespace SMS_Vellaria.Controllers
                         dbcontent2.Update(qryCost);
                         dbcontent2.SaveChanges();
                         HttpContext.Session.SetString("USE_QTY_KEY", Convert.ToString(xCost));
-                        var jsonResult = new { Cost = xCost, Result = "success" };
-                        return Json(jsonResult);
+                        return Json(new { Cost = xCost, Result = "success" });
                     }
                 }
                 else
                 {
-                    var jsonResult = new { Cost = 0, Result = "문자 전송중 오류가 발생하였습니다." };
-                    return Json(jsonResult);
+                    return Json(new { Cost = 0, Result = "문자 전송중 오류가 발생하였습니다." });
                 }
             }
         }
@@ -330,8 +324,7 @@ namespace SMS_Vellaria.Controllers
         {
             if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
             {
-                var jsonResult = new { Cost = 0, Result = "로그인 후 이용하세요." };
-                return Json(jsonResult);
+                return Json(new { Cost = 0, Result = "로그인 후 이용하세요." });
             }
             string xDate;
             double xCost = 0;
@@ -357,13 +350,11 @@ namespace SMS_Vellaria.Controllers
                     dbcontent.Update(qryCost);
                     dbcontent.SaveChanges();
                     HttpContext.Session.SetString("USE_QTY_KEY", Convert.ToString(xCost));
-                    var jsonResult = new { Cost = xCost, Result = "success" };
-                    return Json(jsonResult);
+                    return Json(new { Cost = xCost, Result = "success" });
                 }
                 else
                 {
-                    var jsonResult = new { Cost = 0, Result = "blank" };
-                    return Json(jsonResult);
+                    return Json(new { Cost = 0, Result = "blank" });
                 }
             }
         }
@@ -372,8 +363,7 @@ namespace SMS_Vellaria.Controllers
         {
             if (HttpContext.Session.GetInt32("USE_LOGIN_KEY") == null)
             {
-                var jsonResult = new { Cost = 0, Result = "로그인 후 이용하세요." };
-                return Json(jsonResult);
+                return Json(new { Cost = 0, Result = "로그인 후 이용하세요." });
             }
             double xCost = 0;
             var arrTel = sTel.Split(',');
@@ -425,14 +415,12 @@ namespace SMS_Vellaria.Controllers
                         dbcontent2.Update(qryCost);
                         dbcontent2.SaveChanges();
                         HttpContext.Session.SetString("USE_QTY_KEY", Convert.ToString(xCost));
-                        var jsonResult = new { Cost = xCost, Result = "success" };
-                        return Json(jsonResult);
+                        return Json(new { Cost = xCost, Result = "success" });
                     }
                 }
                 else
                 {
-                    var jsonResult = new { Cost = 0, Result = "문자 전송중 오류가 발생하였습니다." };
-                    return Json(jsonResult);
+                    return Json(new { Cost = 0, Result = "문자 전송중 오류가 발생하였습니다." });
                 }
             }
         }
@@ -523,7 +511,7 @@ namespace SMS_Vellaria.Controllers
                             {
                                 worksheet.Cells[1, i + 1].Value = columnHeadertext[i];
                             }
-                            int j = 2, counter = 1;
+                            int j = 2;
                             foreach (var item in data)
                             {
                                 worksheet.Cells["A" + j.ToString()].Value = item.DELIVER_DATE.ToString();
@@ -532,7 +520,6 @@ namespace SMS_Vellaria.Controllers
                                 worksheet.Cells["D" + j.ToString()].Value = item.SENT_DATE.ToString();
                                 worksheet.Cells["E" + j.ToString()].Value = item.CONTENTS;
                                 j++;
-                                counter++;
                             }
 
                             using (var fileStream = new FileStream(_filePath, FileMode.Create, FileAccess.ReadWrite))
@@ -542,8 +529,7 @@ namespace SMS_Vellaria.Controllers
                         }
 
 
-                        string errorMsg = "you can return the errors here!";
-                        return Json(new { fileName = _fileName, errorMessage = errorMsg });
+                        return Json(new { fileName = _fileName, errorMessage = "you can return the errors here!" });
 
                     }
                     else
@@ -577,7 +563,7 @@ namespace SMS_Vellaria.Controllers
                             {
                                 worksheet.Cells[1, i + 1].Value = columnHeadertext[i];
                             }
-                            int j = 2, counter = 1;
+                            int j = 2;
                             foreach (var item in data)
                             {
                                 worksheet.Cells["A" + j.ToString()].Value = item.DELIVER_DATE.ToString();
@@ -586,7 +572,6 @@ namespace SMS_Vellaria.Controllers
                                 worksheet.Cells["D" + j.ToString()].Value = item.SENT_DATE.ToString();
                                 worksheet.Cells["E" + j.ToString()].Value = item.CONTENTS;
                                 j++;
-                                counter++;
                             }
 
                             using (var fileStream = new FileStream(_filePath, FileMode.Create, FileAccess.ReadWrite))
@@ -596,8 +581,7 @@ namespace SMS_Vellaria.Controllers
                         }
 
 
-                        string errorMsg = "you can return the errors here!";
-                        return Json(new { fileName = _fileName, errorMessage = errorMsg });
+                        return Json(new { fileName = _fileName, errorMessage = "you can return the errors here!" });
                     }
                 }
             }
